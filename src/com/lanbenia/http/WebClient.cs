@@ -1,4 +1,5 @@
 using com.lanbenia.http.events;
+using com.lanbenia.http.proxy;
 using com.lanbenia.http.util;
 using System;
 using System.Collections.Generic;
@@ -10,6 +11,9 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Web;
+using HttpUtility = System.Web.HttpUtility;
+using UploadFileCompletedEventArgs = com.lanbenia.http.events.UploadFileCompletedEventArgs;
+using UploadProgressChangedEventArgs = com.lanbenia.http.events.UploadProgressChangedEventArgs;
 
 namespace com.lanbenia.http
 {
