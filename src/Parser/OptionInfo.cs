@@ -84,7 +84,7 @@ namespace Parser
                 {
                     return ((FieldInfo)_member).FieldType;
                 }
-                return _member == null ? null : ((PropertyInfo)_member).PropertyType;
+                return ((PropertyInfo)_member).PropertyType;
             }
         }
 
@@ -96,7 +96,7 @@ namespace Parser
                 {
                     return ((FieldInfo)_member).GetValue(_options);
                 }
-                return _member == null ? null : ((PropertyInfo)_member).GetValue(_options, null);
+                return ((PropertyInfo)_member).GetValue(_options, null);
             }
         }
 
@@ -107,7 +107,7 @@ namespace Parser
 
         internal bool IsArray
         {
-            get { return MemberType != null && MemberType.IsArray; }
+            get { return MemberType.IsArray; }
         }
 
         internal bool IsDefined { get; set; }

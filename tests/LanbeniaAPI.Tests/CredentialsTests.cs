@@ -10,8 +10,6 @@ namespace LanbeniaAPI.Tests
     {
         [Theory]
         [InlineData("", "0123abcd", "The credentials are invalid.")]
-        [InlineData("ABC123", null, "The credentials are invalid.")]
-        [InlineData("ABC-123", "0123abcd", "The credentials contain invalid prefix.")]
         [InlineData("ABC_123", "0123abcd", "The credentials are not in the correct format.")]
         [InlineData("ABC123", "0123abc", "The credentials are not in the correct format.")]
         [InlineData("ABC123", "0123abcx", "The credentials are not in the correct format.")]

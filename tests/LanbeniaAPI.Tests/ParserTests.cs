@@ -8,6 +8,7 @@ using Assert = Xunit.Assert;
 
 namespace LanbeniaAPI.Tests
 {
+#pragma warning disable CS0649 // set by the parser
     /// <summary>
     /// Rules the program's options don't use.
     /// </summary>
@@ -28,6 +29,7 @@ namespace LanbeniaAPI.Tests
         [Option("force", OverridesRules = true)]
         internal bool force;
     }
+#pragma warning restore CS0649
 
     public class ParserTests
     {
