@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
 
@@ -9,6 +10,20 @@ namespace Parser
     /// </summary>
     sealed class TextBuilder
     {
+        private static readonly Dictionary<ParsingIssueType, string> ISSUE_TEXTS = new Dictionary<ParsingIssueType, string>
+        {
+            { ParsingIssueType.Unknown, "{0} is not a known option." },
+            { ParsingIssueType.MissingArgument, "{0} needs a value." },
+            { ParsingIssueType.InvalidArgument, "{0} has a value that is not valid." },
+            { ParsingIssueType.IncompatibleArgument, "{0} does not apply to the chosen action." },
+            { ParsingIssueType.Required, "{0} is required." },
+            { ParsingIssueType.RequiredBy, "{0} is required by the options given." },
+            { ParsingIssueType.OptionalBy, "{0} may also be given with the options given." },
+            { ParsingIssueType.MutualExclusiveness, "{0} can't be given together with another option of its set." },
+            { ParsingIssueType.MutualInclusiveness, "{0} must be given together with the other options of its set." },
+            { ParsingIssueType.InvalidPath, "{0} names a path that is not valid." }
+        };
+
         private readonly CommandLineOptionsBase _options;
 
         private TextBuilder(CommandLineOptionsBase options)
@@ -108,30 +123,7 @@ namespace Parser
 
         private string GetIssueText(ParsingIssue issue)
         {
-            string name = GetSwitch(issue.ShortName, issue.LongName);
-            switch (issue.ParsingIssueType)
-            {
-                case ParsingIssueType.Unknown:
-                    return String.Format("{0} is not a known option.", name);
-                case ParsingIssueType.MissingArgument:
-                    return String.Format("{0} needs a value.", name);
-                case ParsingIssueType.InvalidArgument:
-                    return String.Format("{0} has a value that is not valid.", name);
-                case ParsingIssueType.IncompatibleArgument:
-                    return String.Format("{0} does not apply to the chosen action.", name);
-                case ParsingIssueType.Required:
-                    return String.Format("{0} is required.", name);
-                case ParsingIssueType.RequiredBy:
-                    return String.Format("{0} is required by the options given.", name);
-                case ParsingIssueType.OptionalBy:
-                    return String.Format("{0} may also be given with the options given.", name);
-                case ParsingIssueType.MutualExclusiveness:
-                    return String.Format("{0} can't be given together with another option of its set.", name);
-                case ParsingIssueType.MutualInclusiveness:
-                    return String.Format("{0} must be given together with the other options of its set.", name);
-                default:
-                    return String.Format("{0} names a path that is not valid.", name);
-            }
+            return String.Format(ISSUE_TEXTS[issue.ParsingIssueType], GetSwitch(issue.ShortName, issue.LongName));
         }
     }
 }
