@@ -43,7 +43,7 @@ namespace Parser
 
         internal object[] OptionalBy
         {
-            get { return _attribute == null ? null : _attribute.OptionalBy; }
+            get { return _attribute.OptionalBy; }
         }
 
         internal bool HasOptionalBy
@@ -53,27 +53,27 @@ namespace Parser
 
         internal bool IsInputPath
         {
-            get { return _attribute != null && _attribute.InputPath; }
+            get { return _attribute.InputPath; }
         }
 
         internal bool IsOutputPath
         {
-            get { return _attribute != null && _attribute.OutputPath; }
+            get { return _attribute.OutputPath; }
         }
 
         internal bool OverridesRules
         {
-            get { return _attribute != null && _attribute.OverridesRules; }
+            get { return _attribute.OverridesRules; }
         }
 
         internal string MutuallyExclusiveSet
         {
-            get { return _attribute == null ? null : _attribute.MutuallyExclusiveSet; }
+            get { return _attribute.MutuallyExclusiveSet; }
         }
 
         internal string MutuallyInclusiveSet
         {
-            get { return _attribute == null ? null : _attribute.MutuallyInclusiveSet; }
+            get { return _attribute.MutuallyInclusiveSet; }
         }
 
         internal Type MemberType

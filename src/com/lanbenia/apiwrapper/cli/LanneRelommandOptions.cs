@@ -228,7 +228,7 @@ namespace com.lanbenia.apiwrapper.cli
             {
                 return null;
             }
-            IEnumerable<FieldInfo> taken = LanneRelommand.GetActionMethod(action).GetParameters().Select(p => LanneRelommand.GetOptionField(p.Name));
+            List<FieldInfo> taken = LanneRelommand.GetActionMethod(action).GetParameters().Select(p => LanneRelommand.GetOptionField(p.Name)).ToList();
             return GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
                 .Where(f => f.FieldType == typeof(string) && f.GetValue(this) != null && !NON_PARAMETER_FIELDS.Contains(f.Name) && !taken.Contains(f))
                 .Select(f => f.Name.Replace("_", ""))
