@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Text;
 using System.Xml.Linq;
 using com.lanbenia.apiwrapper;
+using com.lanbenia.http;
 using com.lanbenia.http.util;
 using Stubs.Platform;
 using Xunit;
@@ -72,6 +75,28 @@ namespace LanbeniaAPI.Tests
             Assert.Equal("200000", (string)upload.Attribute("bytes"));
             Assert.Equal("5", (string)upload.Element("app_id"));
             Assert.Equal("app.zip", (string)upload.Element("filename"));
+        }
+
+        /// <summary>
+        /// Gives the body that MakeMultiPartPostRequest writes to the request.
+        /// </summary>
+        private class MultiPartBody : WebRequestHandlerImpl
+        {
+            internal string Write(Dictionary<string, object> formParameters)
+            {
+                MemoryStream body = new MemoryStream();
+                WriteMultiPartPostRequestBody(body, "b0", formParameters, "UTF-8", null);
+                return Encoding.UTF8.GetString(body.ToArray());
+            }
+        }
+
+        [Fact]
+        public void MultiPartFilePartCarriesTheFileNameOnly()
+        {
+            string file = Support.TempFile("app.zip");
+            File.WriteAllText(file, "zip");
+            string body = new MultiPartBody().Write(new Dictionary<string, object> { { "file", new FileInfo(file) } });
+            Assert.StartsWith("--b0\r\nContent-Disposition: form-data; name=\"file\"; filename=\"app.zip\"\r\n", body);
         }
 
         [Fact]

@@ -252,9 +252,9 @@ namespace com.lanbenia.http
                             if (value is FileInfo)
                             {
                                 // FileInfo values become file parts and every other value is sent
-                                // as text through ToString(). The filename header carries the full
-                                // local path. Progress is reported per file, from 0 to 100 against
-                                // that file's own length.
+                                // as text through ToString(). The filename header carries the
+                                // file's name without its folder. Progress is reported per file,
+                                // from 0 to 100 against that file's own length.
                                 FileInfo file = (FileInfo)value;
                                 // Every file part is sent as application/octet-stream, whatever
                                 // the file holds.
@@ -268,7 +268,7 @@ namespace com.lanbenia.http
                                     WriteText(requestOutputStream, DELIMITER + boundaryString + CRLF, encoding);
 
                                     // Write the Content Disposition to post the filename.
-                                    WriteText(requestOutputStream, String.Format("Content-Disposition: form-data; name=\"{0}\"; filename=\"{1}\"", key, file.FullName) + CRLF, encoding);
+                                    WriteText(requestOutputStream, String.Format("Content-Disposition: form-data; name=\"{0}\"; filename=\"{1}\"", key, file.Name) + CRLF, encoding);
 
                                     // Write the Content Type.
                                     WriteText(requestOutputStream, String.Format("Content-Type: {0}", null != fileContentType ? fileContentType : "application/octet-stream") + CRLF + CRLF, encoding);

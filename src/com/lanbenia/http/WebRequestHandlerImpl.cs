@@ -41,12 +41,16 @@ namespace com.lanbenia.http
             InfoWriteLine("Obtaining the request's OutputStream");
             // Init must have run first, since connection is only created there.
             Stream outputStream = connection.GetRequestStream();
-
-            InfoWriteLine("Writing to the request's OutputStream");
-            WriteText(outputStream, encodedQueryString, encoding);
-
-            InfoWriteLine("Closing the request's OutputStream");
-            outputStream.Close();
+            try
+            {
+                InfoWriteLine("Writing to the request's OutputStream");
+                WriteText(outputStream, encodedQueryString, encoding);
+            }
+            finally
+            {
+                InfoWriteLine("Closing the request's OutputStream");
+                outputStream.Close();
+            }
         }
 
         /// <summary>
@@ -79,22 +83,26 @@ namespace com.lanbenia.http
 
             InfoWriteLine("Obtaining the request's OutputStream");
             Stream outputStream = connection.GetRequestStream();
-
-            InfoWriteLine("Writing to the request's OutputStream");
-            Stream stream = new FileStream(binaryFile.FullName, FileMode.Open, FileAccess.Read);
             try
             {
-                // The file stream is closed even if writing fails. The request stream is closed
-                // only on success.
-                WriteFile(outputStream, stream, binaryFile.Length, listener);
+                InfoWriteLine("Writing to the request's OutputStream");
+                Stream stream = new FileStream(binaryFile.FullName, FileMode.Open, FileAccess.Read);
+                try
+                {
+                    // The file stream and the request stream are both closed even if writing
+                    // fails.
+                    WriteFile(outputStream, stream, binaryFile.Length, listener);
+                }
+                finally
+                {
+                    stream.Close();
+                }
             }
             finally
             {
-                stream.Close();
+                InfoWriteLine("Closing the request's OutputStream");
+                outputStream.Close();
             }
-
-            InfoWriteLine("Closing the request's OutputStream");
-            outputStream.Close();
         }
 
         /// <summary>
@@ -128,12 +136,16 @@ namespace com.lanbenia.http
 
             InfoWriteLine("Obtaining the request's OutputStream");
             Stream outputStream = connection.GetRequestStream();
-
-            InfoWriteLine("Writing to the request's OutputStream");
-            WriteMultiPartPostRequestBody(outputStream, boundaryString, formParameters, encoding, listener);
-
-            InfoWriteLine("Closing the request's OutputStream");
-            outputStream.Close();
+            try
+            {
+                InfoWriteLine("Writing to the request's OutputStream");
+                WriteMultiPartPostRequestBody(outputStream, boundaryString, formParameters, encoding, listener);
+            }
+            finally
+            {
+                InfoWriteLine("Closing the request's OutputStream");
+                outputStream.Close();
+            }
         }
 
 
@@ -188,8 +200,10 @@ namespace com.lanbenia.http
                 // read from the attached response instead of being treated as a failure.
                 if (ex.Status == WebExceptionStatus.ProtocolError)
                 {
-                    var response = (HttpWebResponse)ex.Response;
-                    result = response.StatusCode;
+                    using (var response = (HttpWebResponse)ex.Response)
+                    {
+                        result = response.StatusCode;
+                    }
                 }
                 else
                 {
@@ -256,7 +270,7 @@ namespace com.lanbenia.http
             System.String userAgentTool = LanneRelommand.GetUserAgentTool();
             // The tool string must start with a word character, and every later character must be
             // in the listed set. Otherwise the generated name/version form is used.
-            System.Text.RegularExpressions.Regex pattern = new System.Text.RegularExpressions.Regex("^\\w[a-zA-Z0-9\\(\\)\\.\\/\\\\;-_ ]+$");
+            System.Text.RegularExpressions.Regex pattern = new System.Text.RegularExpressions.Regex("^\\w[a-zA-Z0-9\\(\\)\\.\\/\\\\;\\-_ ]+$");
             if (userAgentTool != null && !string.IsNullOrEmpty(userAgentTool) && pattern.IsMatch(userAgentTool))
                 return string.Format("{0}", userAgentTool);
             else
