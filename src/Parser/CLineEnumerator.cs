@@ -99,9 +99,8 @@ namespace Parser
                     throw new ParseException(new InvalidOperationException());
                 }
 
-                // Because this check uses > rather than >=, a cursor exactly at the end passes it.
-                // It then reaches Arguments[Index + 1] below and throws IndexOutOfRangeException.
-                if (Index > EndIndex)
+                // Once past the end, Next throws like Current.
+                if (Index >= EndIndex)
                 {
                     throw new ParseException(new InvalidOperationException());
                 }

@@ -26,6 +26,8 @@ namespace Parser
             {
                 Assert.NotNull(options, "options");
                 Assert.NotNull(arguments, "arguments");
+                // A flag left by an earlier help or version call must not mark this parse a success.
+                Settings.ReturnSuccess = false;
 
                 if (Settings.Writer != null)
                 {
