@@ -942,6 +942,7 @@ namespace com.lanbenia.apiwrapper
 
             // wait for our uploadasync to finish
             wh.WaitOne();
+            wh.Close();
 
             // check for an exception from the request.
             if (userData[0] is Exception)
