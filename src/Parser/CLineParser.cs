@@ -501,10 +501,10 @@ namespace Parser
                         OptionInfo referencedOptionInfo;
                         // True when the referenced option's condition holds. That condition may be
                         // inverted with a leading '~' or '!'.
-                        bool addPointsFromAbove = GetReferencedOptionInfo(parameterOptionInfo.OptionalBy, out referencedOptionInfo);
+                        bool check = GetReferencedOptionInfo(parameterOptionInfo.OptionalBy, out referencedOptionInfo);
 
                         // rule is verified when the target parameter exists and it is NOT required and it is NOT defined.
-                        if (addPointsFromAbove && 
+                        if (check && 
                             !parameterOptionInfo.IsRequired &&
                             !parameterOptionInfo.IsDefined)
                         {
@@ -592,50 +592,50 @@ namespace Parser
         {
             string refName = GetReferencedOptionName(optionNamePlusArgsArray);
 
-            bool REFNOT = FixReferencedOptionName(ref refName);
+            bool negated = FixReferencedOptionName(ref refName);
 
             refOptionInfo = GetReferencedOptionInfo(refName);
 
-            bool flowControl = true;
+            bool conditionMet = true;
 
             if (optionNamePlusArgsArray.Length > 1)
             {
-                flowControl = false;
+                conditionMet = false;
 
-                object refOptNamedStr = refOptionInfo.MemberValue;
-                Type refOptNamedStrType = refOptionInfo.MemberType;
+                object refOptionValue = refOptionInfo.MemberValue;
+                Type refOptionType = refOptionInfo.MemberType;
 
                 for (int i = 1; i < optionNamePlusArgsArray.Length; i++)
                 {
-                    object preArgObject = optionNamePlusArgsArray[i];
+                    object argValue = optionNamePlusArgsArray[i];
                     // A null value in the array throws a NullReferenceException here. The callers
                     // wrap it in a ParseException.
-                    Type preArgOptType = preArgObject.GetType();
+                    Type argType = argValue.GetType();
 
-                    if (preArgOptType.Equals(refOptNamedStrType))
+                    if (argType.Equals(refOptionType))
                     {
-                        if (preArgObject.Equals(refOptNamedStr))
+                        if (argValue.Equals(refOptionValue))
                         {
-                            flowControl = true;
+                            conditionMet = true;
                         }
                     }
                     else
                     {
                         throw new ArgumentException(String.Format("Type mismatch: {0} [{1}] vs {2} [{3}]",
                                                                   refName,
-                                                                  refOptNamedStrType,
-                                                                  preArgObject,
-                                                                  preArgOptType));
+                                                                  refOptionType,
+                                                                  argValue,
+                                                                  argType));
                     }
                 }
             }
 
-            if (REFNOT)
+            if (negated)
             {
-                flowControl = !flowControl;
+                conditionMet = !conditionMet;
             }
 
-            return flowControl;
+            return conditionMet;
         }
 
         private string GetReferencedOptionName(object[] optionNamePlusArgsArray)
@@ -669,7 +669,7 @@ namespace Parser
 
         private bool FixReferencedOptionName(ref string refName)
         {
-            bool REFNOT = false;
+            bool negated = false;
 
             if (refName.Length > 0)
             {
@@ -687,11 +687,11 @@ namespace Parser
                             String.Format("The first element references an OptionAttribute with an invalid name: {0}", refName));
                     }
 
-                    REFNOT = true;
+                    negated = true;
                 }
             }
 
-            return REFNOT;
+            return negated;
         }
 
         private OptionInfo GetReferencedOptionInfo(string refName)
@@ -720,7 +720,7 @@ namespace Parser
         /// </summary>
         private bool IsReqByOptByCompatible(OptionInfo optionInfo, OptionInfo reqOptionInfo)
         {
-            bool flowControl = true;
+            bool compatible = true;
 
             if (optionInfo.HasOptionalBy && optionInfo.OptionalBy.Length > 0)
             {
@@ -737,13 +737,13 @@ namespace Parser
                         if (!optBySourceOInfo.IsMissingArgument &&
                             !optBySourceOInfo.HasInvalidArgument)
                         {
-                            flowControl = false;
+                            compatible = false;
                         }
                     }
                 }
             }
 
-            return flowControl;
+            return compatible;
         }
 
         private bool EnforceIncompatibleArgumentRules()
@@ -752,11 +752,11 @@ namespace Parser
 
             // Each name returned must be in the map, or parsing throws. Only options that were
             // given with a valid argument are flagged.
-            IList<string> eventList = Options.OptionsWithIncompatibleArguments();
+            IList<string> incompatibleArguments = Options.OptionsWithIncompatibleArguments();
 
-            if (eventList != null)
+            if (incompatibleArguments != null)
             {
-                foreach (string incompatibleArgument in eventList)
+                foreach (string incompatibleArgument in incompatibleArguments)
                 {
                     OptionInfo incompatibleArgInfo = OptionInfoMap[incompatibleArgument];
 
@@ -811,7 +811,7 @@ namespace Parser
             // separated by commas, and each trimmed name is treated as its own set.
             Dictionary<string, List<OptionInfo>> MEDict = GetMutuallyExclusiveDict();
 
-            ProcesMutuallyExclusiveDict(MEDict, ref allMERulesMet);
+            ProcessMutuallyExclusiveDict(MEDict, ref allMERulesMet);
 
             return allMERulesMet;
         }
@@ -865,7 +865,7 @@ namespace Parser
             return meDict;
         }
 
-        private void ProcesMutuallyExclusiveDict(Dictionary<string, List<OptionInfo>> meDict, ref bool allMERulesMet)
+        private void ProcessMutuallyExclusiveDict(Dictionary<string, List<OptionInfo>> meDict, ref bool allMERulesMet)
         {
             foreach (List<OptionInfo> optionList in meDict.Values)
             {
@@ -1222,14 +1222,12 @@ namespace Parser
                     info = new FileInfo(filepath);
                 }
 
-                FileSystemInfo fsInfo = info;
-
-                if (fsInfo.Exists)
+                if (info.Exists)
                 {
                     // The mask leaves ReadOnly only when the path is a read-only file. A read-only
                     // directory also carries the Directory bit, so it does not match and is
                     // allowed.
-                    if ((fsInfo.Attributes & (FileAttributes.ReadOnly | FileAttributes.Directory))
+                    if ((info.Attributes & (FileAttributes.ReadOnly | FileAttributes.Directory))
                                                                        == FileAttributes.ReadOnly)
                     {
                         pathOK = false;
@@ -1237,8 +1235,8 @@ namespace Parser
                 }
                 else
                 {
-                    DirectoryInfo dirInfo = fsInfo is FileInfo ? (fsInfo as FileInfo).Directory :
-                                                                      (fsInfo as DirectoryInfo).Parent;
+                    DirectoryInfo dirInfo = info is FileInfo ? (info as FileInfo).Directory :
+                                                                      (info as DirectoryInfo).Parent;
                     // A root directory has a null Parent and is rejected here when it does not
                     // exist.
                     if (dirInfo == null || !dirInfo.Exists)

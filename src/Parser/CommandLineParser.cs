@@ -43,7 +43,7 @@ namespace Parser
                     // Order matters here. Help is tested first, then -wrapperversion, and only
                     // then are items parsed. Because || short-circuits, help or version means no
                     // items are parsed and no rule errors are reported.
-                    if ((bHelp = ParseHelp(options, arguments)) || ParseWrapperVerionsCommand(options, arguments) || !ParseItems(options, arguments))
+                    if ((bHelp = ParseHelp(options, arguments)) || ParseWrapperVersionCommand(options, arguments) || !ParseItems(options, arguments))
                     {
                         if (builder != null)
                         {
@@ -161,7 +161,7 @@ namespace Parser
         }
 
 
-        private bool ParseWrapperVerionsCommand(CommandLineOptionsBase options, string[] arguments)
+        private bool ParseWrapperVersionCommand(CommandLineOptionsBase options, string[] arguments)
         {
             bool ignoreCase = !_settings.CaseSensitive;
             for (int i = 0; i < arguments.Length; i++)
