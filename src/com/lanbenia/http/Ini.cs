@@ -59,7 +59,7 @@ namespace com.lanbenia.http
             StringBuilder temp = new StringBuilder(255);
             // At most 255 characters are read, so longer values come back truncated. A missing key
             // or section yields "" because "" is the default passed in.
-            int i = GetPrivateProfileString(Section, Key, "", temp, 255, this.path);
+            GetPrivateProfileString(Section, Key, "", temp, 255, this.path);
             return temp.ToString();
         }
 
@@ -68,9 +68,9 @@ namespace com.lanbenia.http
             byte[] Buffer = new byte[4096];
             // The API returns the number of characters copied. Zero means the section is missing
             // or has no entries, so an empty section also reports false.
-            int X = GetPrivateProfileSection(section, Buffer,4096,this.path);
+            int count = GetPrivateProfileSection(section, Buffer,4096,this.path);
 
-            if (X == 0)
+            if (count == 0)
             {
                 return false;
             }

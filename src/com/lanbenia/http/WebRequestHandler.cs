@@ -138,7 +138,6 @@ namespace com.lanbenia.http
                 return;
             }
 
-            int chunkSize = CHUNK_SIZE;
             int bytesRead = -1;
             long totalBytesSent = 0;
             int currentProgress = 0;
@@ -155,7 +154,7 @@ namespace com.lanbenia.http
                 }
             }
 
-            var buffer = new byte[chunkSize];
+            var buffer = new byte[CHUNK_SIZE];
             // Read returns 0 only at end of stream. A short read is written as is, so the last
             // chunk may be smaller than the buffer.
             while ((bytesRead = fileInputStream.Read(buffer, 0, buffer.Length)) > 0)
@@ -338,13 +337,13 @@ namespace com.lanbenia.http
         {
             if (null != headers && headers.Count > 0)
             {
-                foreach (KeyValuePair<String, String> key in headers)
+                foreach (KeyValuePair<String, String> header in headers)
                 {
-                    if (!key.Equals(default(KeyValuePair<String, String>)))
+                    if (!header.Equals(default(KeyValuePair<String, String>)))
                     {
 
-                        String name = key.Key;
-                        String value = key.Value;
+                        String name = header.Key;
+                        String value = header.Value;
                         // Headers with a null name or value are skipped instead of being passed to
                         // AddHeader.
                         if ((name != null) && (value != null))

@@ -272,7 +272,7 @@ namespace com.lanbenia.http
             // in the listed set. Otherwise the generated name/version form is used.
             System.Text.RegularExpressions.Regex pattern = new System.Text.RegularExpressions.Regex("^\\w[a-zA-Z0-9\\(\\)\\.\\/\\\\;\\-_ ]+$");
             if (userAgentTool != null && !string.IsNullOrEmpty(userAgentTool) && pattern.IsMatch(userAgentTool))
-                return string.Format("{0}", userAgentTool);
+                return userAgentTool;
             else
                 return string.Format("{0}/{1} (.NET/{2})", userAgentName, userAgentVersion, dotNetVersion);
         }
@@ -313,8 +313,7 @@ namespace com.lanbenia.http
 
             if (proxyData != null)
             {
-                var proxy = NewProxy(proxyData);
-                this.connection.Proxy = proxy;
+                this.connection.Proxy = NewProxy(proxyData);
             }
 
             if (credentials != null)

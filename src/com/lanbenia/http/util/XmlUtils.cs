@@ -14,7 +14,7 @@ namespace com.lanbenia.http.util
         /// <summary>
         /// Used only to log decode failures.
         /// </summary>
-        private static readonly LanneRelommand.LanbeniaParser vp = new LanneRelommand.LanbeniaParser();
+        private static readonly LanneRelommand.LanbeniaParser output = new LanneRelommand.LanbeniaParser();
 
         /// <summary>
         /// StringWriter reports UTF-16 by default. An XmlWriter on a TextWriter takes the declared
@@ -59,7 +59,7 @@ namespace com.lanbenia.http.util
             catch (Exception xmlEx){
                 // A failure does not throw. The method returns an empty string and sets the
                 // process exit code to 2, so callers must treat an empty result as failure.
-                vp.InfoWriteLine(string.Format("Unable to decode response. \"{0}\"", !String.IsNullOrEmpty(xmlEx.Message) ? xmlEx.Message : xmlEx.InnerException.ToString()));
+                output.InfoWriteLine(string.Format("Unable to decode response. \"{0}\"", !String.IsNullOrEmpty(xmlEx.Message) ? xmlEx.Message : xmlEx.InnerException.ToString()));
                 response = string.Empty;
                 System.Environment.ExitCode = 2;
             }

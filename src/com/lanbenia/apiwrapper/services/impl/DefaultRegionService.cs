@@ -28,8 +28,8 @@ namespace com.lanbenia.apiwrapper.services.impl
             try
             {
                 Assembly assembly = Assembly.GetExecutingAssembly();
-                string manifestResourceLName = "com.resources.lanbenia.regions.json";
-                using (Stream stream = assembly.GetManifestResourceStream(manifestResourceLName))
+                string manifestResourceName = "com.resources.lanbenia.regions.json";
+                using (Stream stream = assembly.GetManifestResourceStream(manifestResourceName))
                 using (StreamReader reader = new StreamReader(stream))
                 {
                     string regionsJson = reader.ReadToEnd();
